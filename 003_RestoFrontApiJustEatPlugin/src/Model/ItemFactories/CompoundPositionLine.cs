@@ -1,0 +1,53 @@
+using System.Collections.Generic;
+using System.Linq;
+using Resto.Front.Api.Data.Orders;
+using Resto.Front.Api.JustEatPlugin.Model.EstimateDelivery;
+
+namespace Resto.Front.Api.JustEatPlugin.Model.ItemFactories
+{
+    internal class CompoundPositionLine : ItemList
+    {
+        private CompoundPositionLine(string id, string name, int quantity, Barcode barcode) : base(id, name, quantity, barcode)
+        {
+        }
+
+        /// <summary>
+        /// Yields the common modifiers first, then the primary component's modifiers, and the
+        /// compound line itself last.
+        /// </summary>
+        internal static IEnumerable<ItemList> FromOrderRootItem(IOrderCompoundItem compoundItem, string barcodeType)
+        {
+            IOrderCompoundItemComponent primaryComponent = compoundItem.PrimaryComponent;
+
+            IOrderCompoundItemComponent secondaryComponent = compoundItem.SecondaryComponent;
+
+            IEnumerable<ItemList> itemList = new ItemList[] { };
+
+            if (compoundItem.CommonModifiers.Count > 0)
+            {
+                var itemList1 = ModifierPositionLine.FromOrderRootItem(compoundItem.CommonModifiers, barcodeType);
+
+                itemList = itemList.Concat(itemList1);
+            }
+
+            // A half-and-half item counts each half as half the amount, so 2 becomes 1; the cast
+            // below truncates, so an amount of 1 becomes 0.
+            decimal amount = (secondaryComponent != null) ? compoundItem.Amount * 0.5m : compoundItem.Amount;
+
+            var subItemList = ModifierPositionLine.FromOrderRootItem(primaryComponent.Modifiers, barcodeType);
+
+            itemList = itemList.Concat(subItemList);
+
+            foreach (ItemList item in itemList)
+            {
+                yield return item;
+            }
+
+            // The barcode comes from the secondary component, while the name comes from the
+            // primary one; with no secondary component the barcode value is empty.
+            Barcode barcode = Barcode.Create(barcodeType, secondaryComponent?.Product?.FastCode ?? string.Empty);
+
+            yield return new CompoundPositionLine(compoundItem.Id.ToString(), primaryComponent.Product?.Name ?? "Default", (int)amount, barcode);
+        }
+    }
+}
