@@ -24,11 +24,30 @@ namespace FrontHost
             var pluginPath = Path.GetFullPath(args[0]);
             if (AppDomain.CurrentDomain.FriendlyName != PluginDomain)
             {
-                // The host reads each plug-in's configuration from the plug-in's own .dll.config.
+                // The host reads each plug-in's configuration from the plug-in's own .dll.config. Mono
+                // reads application settings from the entry assembly's .config, so the host runs a copy
+                // of itself that has the plug-in's .dll.config beside it.
+                var entry = Path.Combine(Path.GetTempPath(), "FrontHost-" + Guid.NewGuid().ToString("N"), "FrontHost.exe");
+                Directory.CreateDirectory(Path.GetDirectoryName(entry));
+                File.Copy(typeof(Program).Assembly.Location, entry);
+                File.Copy(pluginPath + ".config", entry + ".config");
                 var setup = new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = pluginPath + ".config" };
-                return AppDomain.CreateDomain(PluginDomain, null, setup).ExecuteAssembly(typeof(Program).Assembly.Location, args);
+                try
+                {
+                    return AppDomain.CreateDomain(PluginDomain, null, setup).ExecuteAssembly(entry, args);
+                }
+                finally
+                {
+                    Directory.Delete(Path.GetDirectoryName(entry), true);
+                }
             }
 
+            // As the host does: a plug-in's own dependencies are found in the plug-in's folder.
+            AppDomain.CurrentDomain.AssemblyResolve += (_, e) =>
+            {
+                var file = Path.Combine(Path.GetDirectoryName(pluginPath), new AssemblyName(e.Name).Name + ".dll");
+                return File.Exists(file) ? Assembly.LoadFrom(file) : null;
+            };
             var operations = new Operations(Restaurant.Load(File.ReadAllText(args.Length > 1 ? args[1] : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "restaurant.json"))));
             PluginContext.Operations = operations;
             PluginContext.Log = operations;
@@ -36,7 +55,7 @@ namespace FrontHost
             var assembly = Assembly.LoadFrom(pluginPath);
             // As the host does: the plug-in's module initializer runs before its types are read.
             System.Runtime.CompilerServices.RuntimeHelpers.RunModuleConstructor(assembly.ManifestModule.ModuleHandle);
-            var pluginType = assembly.GetExportedTypes().Single(t => typeof(IFrontPlugin).IsAssignableFrom(t) && !t.IsAbstract);
+            var pluginType = ExportedTypes(assembly).Single(t => typeof(IFrontPlugin).IsAssignableFrom(t) && !t.IsAbstract);
             var license = pluginType.GetCustomAttribute<PluginLicenseModuleIdAttribute>();
             if (license != null && !LicenseServer.Grants(license.ModuleId))
             {
@@ -54,6 +73,19 @@ namespace FrontHost
             plugin.Dispose();
             Console.WriteLine("Plug-in disposed.");
             return 0;
+        }
+
+        /// <summary>Types that cannot load here (WPF does not run under Mono) are passed over.</summary>
+        private static Type[] ExportedTypes(Assembly assembly)
+        {
+            try
+            {
+                return assembly.GetExportedTypes();
+            }
+            catch (ReflectionTypeLoadException ex)
+            {
+                return ex.Types.Where(t => t != null && t.IsPublic).ToArray();
+            }
         }
     }
 
