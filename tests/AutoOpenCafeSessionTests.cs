@@ -41,9 +41,9 @@ namespace Tests
             return host;
         }
 
-        private static bool Has(Operations host, string text) => host.Lines.ToList().Any(l => l.Contains(text));
+        internal static bool Has(Operations host, string text) => host.Lines.ToList().Any(l => l.Contains(text));
 
-        private static bool WaitFor(Operations host, string text, int seconds)
+        internal static bool WaitFor(Operations host, string text, int seconds)
         {
             for (var i = 0; i < seconds * 10 && !Has(host, text); i++)
                 Thread.Sleep(100);

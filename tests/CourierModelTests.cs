@@ -10,6 +10,7 @@ using Resto.Front.Api.JustEatPlugin.Model.EstimateDelivery;
 using Resto.Front.Api.JustEatPlugin.Model.ItemFactories;
 using Resto.Front.Api.JustEatPlugin.Service.Storages;
 using Xunit;
+using static Tests.AutoOpenCafeSessionTests;
 using StoredOrder = Resto.Front.Api.JustEatPlugin.Service.Storages.DeliveryOrder;
 
 namespace Tests
@@ -100,7 +101,7 @@ namespace Tests
             Assert.False("{\"IsPressed\":true,\"Colour\":1}".TryParseJson(out cache, out var error));
             Assert.Null(cache);
             Assert.StartsWith("JSON Error:", error);
-            Assert.True(CourierPluginTests.Has(host, "[ERROR] JustEatPlugin :: JSON parse error"));
+            Assert.True(Has(host, "[ERROR] JustEatPlugin :: JSON parse error"));
 
             Assert.False("null".TryParseJson(out cache, out error));
             Assert.Equal("Error: Null DeserializeObject", error);

@@ -9,6 +9,7 @@ using JustEatApi;
 using Resto.Front.Api.JustEatPlugin;
 using Resto.Front.Api.JustEatPlugin.Service.Storages;
 using Xunit;
+using static Tests.AutoOpenCafeSessionTests;
 using CourierSettings = Resto.Front.Api.JustEatPlugin.Properties.Settings;
 using StoredOrder = Resto.Front.Api.JustEatPlugin.Service.Storages.DeliveryOrder;
 
@@ -41,15 +42,6 @@ namespace Tests
             foreach (var (name, value) in settings)
                 CourierSettings.Default[name] = value;
             return (host, new JustEatFrontPlugin());
-        }
-
-        internal static bool Has(Operations host, string text) => host.Lines.ToList().Any(l => l.Contains(text));
-
-        private static bool WaitFor(Operations host, string text, int seconds)
-        {
-            for (var i = 0; i < seconds * 10 && !Has(host, text); i++)
-                Thread.Sleep(100);
-            return Has(host, text);
         }
 
         private static StoredOrder Row(Operations host, int number)
