@@ -20,6 +20,7 @@ namespace Resto.Front.Api.JustEatPlugin.Service.Hosted
 		private readonly IDeliveryInfoWindowService infoWindows;
 		private readonly JustEatApiClient api;
 		private readonly PluginDbContext db;
+		private readonly object timerLock = new object();
 		private Timer timer;
 
 		public DeliveryStatusService(IDeliveryStatusCache statusCache, IDeliveryInfoWindowService infoWindows, JustEatApiClient api, PluginDbContext db)
@@ -37,7 +38,7 @@ namespace Resto.Front.Api.JustEatPlugin.Service.Hosted
 
 		public void Stop()
 		{
-			lock (this)
+			lock (timerLock)
 			{
 				timer?.Dispose();
 				timer = null;
@@ -78,7 +79,7 @@ namespace Resto.Front.Api.JustEatPlugin.Service.Hosted
 				}
 			}
 
-			lock (this)
+			lock (timerLock)
 				timer?.Change(Interval, Timeout.InfiniteTimeSpan);
 		}
 	}
