@@ -78,7 +78,7 @@ namespace Tests
             var host = OpenByButton();
 
             Assert.True(host.Restaurant.Users[0].IsSessionOpen);
-            Assert.True(Has(host, "Personal session of Manager opened by Plug-in user with role Manager."));
+            Assert.True(Has(host, "Personal session of Manager opened by Manager with role Manager."));
             Assert.True(Has(host, "[NOTIFICATION] (AOCS) User: Manager can open CafeSession."));
             Assert.True(Has(host, "[NOTIFICATION] (AOCS) OpenCafeSession operation completed."));
             Assert.All(host.Restaurant.PointsOfSale, p => Assert.NotNull(p.CafeSession));
@@ -156,11 +156,11 @@ namespace Tests
             Assert.True(Has(host, "[INFO] (DEBUG) shown"));
             Assert.False(Has(host, "hidden"));
 
-            Assert.Equal("Plug-in user", host.GetUser(host.GetCredentials()).Name);
+            Assert.Equal("Manager", host.GetUser(host.GetCredentials()).Name);
             Assert.NotNull(host.SubmitChanges(new EditSession()));
-            Assert.True(Has(host, "Changes submitted by Plug-in user."));
+            Assert.True(Has(host, "Changes submitted by Manager."));
 
-            host.Restaurant.Users.RemoveAt(1);
+            Settings.Default["Auth"] = "9999";
             Assert.Throws<AuthenticationException>(() => host.GetCredentials());
             Assert.True(Has(host, "[WARN] Cannot authenticate. Check pin for plugin user."));
         }

@@ -194,8 +194,7 @@ namespace Resto.Front.Api.Talrodex.AutoOpenCafeSessionPlugin
 
                             if (isSheftNoOpen)
                             {
-                                // Opened with credentials from the configured Auth PIN, not from
-                                // the plugin user.
+                                // Opened with credentials from the configured Auth PIN.
                                 PluginContext.Operations.OpenCafeSession(PluginContext.Operations.AuthenticateByPin(Settings.Default.Auth));
                                 PluginContext.Operations.AddNotificationMessage("OpenCafeSession operation completed.", "AOCS");
                                 PluginContext.Log.Info("OpenCafeSession operation completed.");

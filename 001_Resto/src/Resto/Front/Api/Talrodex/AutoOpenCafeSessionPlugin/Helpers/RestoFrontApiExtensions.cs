@@ -72,7 +72,7 @@ namespace Resto.Front.Api.Talrodex.AutoOpenCafeSessionPlugin.Helpers
             // Rethrown after logging so that callers still receive AuthenticationException.
             try
             {
-                return operationService.AuthenticateByPin("PLUGIN_USER_PIN");
+                return operationService.AuthenticateByPin(Settings.Default.Auth);
             }
             catch (AuthenticationException)
             {
