@@ -68,6 +68,9 @@ namespace Resto.Front.Api.Talrodex.AutoOpenCafeSessionPlugin
         public void Dispose()
         {
             FluentScheduler.JobManager.Stop();
+            FluentScheduler.JobManager.JobException -= JobManager_JobException;
+            FluentScheduler.JobManager.JobStart -= JobManager_JobStart;
+            FluentScheduler.JobManager.JobEnd -= JobManager_JobEnd;
             if (subscribtions != null && subscribtions.Any())
                 foreach (var subscribtion in subscribtions)
                     subscribtion.Dispose();
