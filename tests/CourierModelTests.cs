@@ -46,11 +46,15 @@ namespace Tests
 
             var lines = CompoundPositionLine.FromOrderRootItem(compound, "EAN13").ToList();
             Assert.Equal(new[] { "Sauce", "Olives", "Pizza half A" }, lines.Select(l => l.Name));
-            Assert.Equal((1, "3002"), (lines[2].Quantity, lines[2].Barcode.Value));
+            Assert.Equal((1, "3001"), (lines[2].Quantity, lines[2].Barcode.Value));
 
+            compound.Amount = 1;
+            Assert.Equal(1, CompoundPositionLine.FromOrderRootItem(compound, "EAN13").Last().Quantity);
+
+            compound.Amount = 2;
             compound.SecondaryComponent = null;
             var whole = CompoundPositionLine.FromOrderRootItem(compound, "EAN13").Last();
-            Assert.Equal((2, ""), (whole.Quantity, whole.Barcode.Value));
+            Assert.Equal((2, "3001"), (whole.Quantity, whole.Barcode.Value));
 
             var service = ServicePositionLine.FromOrderRootItem(Restaurant().DeliveryOrders[0].Services[0], "EAN13").Single();
             Assert.Equal(("Packaging", 1, ""), (service.Name, service.Quantity, service.Barcode.Value));

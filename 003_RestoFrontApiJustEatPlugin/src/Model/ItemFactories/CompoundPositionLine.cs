@@ -30,8 +30,8 @@ namespace Resto.Front.Api.JustEatPlugin.Model.ItemFactories
                 itemList = itemList.Concat(itemList1);
             }
 
-            // A half-and-half item counts each half as half the amount, so 2 becomes 1; the cast
-            // below truncates, so an amount of 1 becomes 0.
+            // A half-and-half item counts each half as half the amount, so 2 becomes 1; the
+            // quantity below rounds up, so an amount of 1 stays 1.
             decimal amount = (secondaryComponent != null) ? compoundItem.Amount * 0.5m : compoundItem.Amount;
 
             var subItemList = ModifierPositionLine.FromOrderRootItem(primaryComponent.Modifiers, barcodeType);
@@ -43,11 +43,10 @@ namespace Resto.Front.Api.JustEatPlugin.Model.ItemFactories
                 yield return item;
             }
 
-            // The barcode comes from the secondary component, while the name comes from the
-            // primary one; with no secondary component the barcode value is empty.
-            Barcode barcode = Barcode.Create(barcodeType, secondaryComponent?.Product?.FastCode ?? string.Empty);
+            // The barcode and the name both come from the primary component.
+            Barcode barcode = Barcode.Create(barcodeType, primaryComponent.Product?.FastCode ?? string.Empty);
 
-            yield return new CompoundPositionLine(compoundItem.Id.ToString(), primaryComponent.Product?.Name ?? "Default", (int)amount, barcode);
+            yield return new CompoundPositionLine(compoundItem.Id.ToString(), primaryComponent.Product?.Name ?? "Default", (int)decimal.Ceiling(amount), barcode);
         }
     }
 }
