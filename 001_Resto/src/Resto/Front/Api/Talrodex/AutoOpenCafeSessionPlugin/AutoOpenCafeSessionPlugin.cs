@@ -123,7 +123,7 @@ namespace Resto.Front.Api.Talrodex.AutoOpenCafeSessionPlugin
                     // and nothing is opened.
                     var user = PluginContext.Operations.GetUser(PluginContext.Operations.AuthenticateByPin(Settings.Default.Auth));
 
-                    var role = (Data.Security.IRole)null;
+                    Data.Security.IRole role = null;
 
                     var userRoles = PluginContext.Operations.GetUserRoles(user);
 
