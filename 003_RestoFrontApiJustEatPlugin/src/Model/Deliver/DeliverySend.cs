@@ -54,11 +54,9 @@ namespace Resto.Front.Api.JustEatPlugin.Model.Deliver
 			var orderValue = ToCoin(deliveryOrder.FullSum);
 			// Asks for collection now, in UTC.
 			var targetCollectTime = DateTime.UtcNow;
-			var paymentType = string.Empty;
-
 			// One cash payment is enough to mark the order COD. An order with no payments counts
 			// as PREPAID.
-			paymentType = deliveryOrder.Payments.Any(x => x.Type.Kind == PaymentTypeKind.Cash) ? PaymentDeliveryType.COD.ToString() : PaymentDeliveryType.PREPAID.ToString();
+			var paymentType = deliveryOrder.Payments.Any(x => x.Type.Kind == PaymentTypeKind.Cash) ? PaymentDeliveryType.COD.ToString() : PaymentDeliveryType.PREPAID.ToString();
 
 			return Create(requestId, deliveryOrder.Comment, targetCollectTime, tip, orderValue, deliveryOrder.Number.ToString(), paymentType, metadata);
 		}

@@ -25,9 +25,7 @@ namespace Resto.Front.Api.JustEatPlugin.Model.ItemFactories
 
             if (compoundItem.CommonModifiers.Count > 0)
             {
-                var itemList1 = ModifierPositionLine.FromOrderRootItem(compoundItem.CommonModifiers, barcodeType);
-
-                itemList = itemList.Concat(itemList1);
+                itemList = itemList.Concat(ModifierPositionLine.FromOrderRootItem(compoundItem.CommonModifiers, barcodeType));
             }
 
             // A half-and-half item counts each half as half the amount, so 2 becomes 1; the
