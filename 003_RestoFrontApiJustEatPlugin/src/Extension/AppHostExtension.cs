@@ -41,7 +41,7 @@ namespace Resto.Front.Api.JustEatPlugin.Extension
 
 			// Stops in reverse start order, so services registered later stop before the ones
 			// registered earlier.
-			var stopHostedService = hostedService.Reverse<IHostedService>();
+			var stopHostedService = hostedService.Reverse();
 
 			foreach (var service in stopHostedService)
 			{

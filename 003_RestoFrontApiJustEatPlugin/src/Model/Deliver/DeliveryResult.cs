@@ -15,14 +15,14 @@ namespace Resto.Front.Api.JustEatPlugin.Model.Deliver
         public Collect Collect { get; private set; }
 
         [JsonProperty("delivery")]
-        public Resto.Front.Api.JustEatPlugin.Model.EstimateDelivery.Delivery Delivery { get; private set; }
+        public Delivery Delivery { get; private set; }
 
         /// <summary>
         /// The base constructor takes specialInstructions before targetCollectTime, the reverse of
         /// this constructor's order.
         /// </summary>
         [JsonConstructor]
-        private DeliveryResult(string requestId, Collect collect, EstimateDelivery.Delivery delivery,
+        private DeliveryResult(string requestId, Collect collect, Delivery delivery,
         DateTime targetCollectTime, string specialInstructions, int tip) : base(requestId, specialInstructions, targetCollectTime, tip)
         {
             Collect = collect;
@@ -30,7 +30,7 @@ namespace Resto.Front.Api.JustEatPlugin.Model.Deliver
             Delivery = delivery;
         }
 
-        internal static DeliveryResult Create(string requestId, Collect collect, EstimateDelivery.Delivery delivery, DateTime targetCollectTime, string specialInstructions, int tip)
+        internal static DeliveryResult Create(string requestId, Collect collect, Delivery delivery, DateTime targetCollectTime, string specialInstructions, int tip)
         {
             return new DeliveryResult(requestId, collect, delivery, targetCollectTime, specialInstructions, tip);
         }
